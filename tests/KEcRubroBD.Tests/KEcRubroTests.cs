@@ -47,12 +47,15 @@ namespace KEcRubroBD.Tests
         }
 
         [Fact]
-        public void ProgramLoginKeepsTheUserAndRefusesAnEmptyOne()
+        public void ProgramLoginKeepsTheUserAndRefusesAnEmptyOneOrALostServer()
         {
             Login();
             Assert.Equal(new object[] { "ADMIN" }, (object[])dataOut);
             Assert.Equal(1, server.ProgramLogin(new object[] { "" }, out dataOut, out error));
             Assert.Equal("Usuario no informado", error);
+            host.Close();
+            Assert.Equal(1, server.ProgramLogin(new object[] { "ADMIN" }, out dataOut, out error));
+            Assert.NotEmpty(error);
         }
 
         [Fact]
