@@ -15,7 +15,7 @@ namespace KEcRubroBD
 	public interface IKEcRubro 
 	{
         #region IAppServer Members
-            void Set_Appserver(string valueA, string valueB);
+            void Set_Appserver(string host, string port);
 		#endregion
 
         #region MetodosCompartidos

@@ -21,8 +21,8 @@ namespace KEcRubroBD
          private object g_data_in;
          private object g_data_out;
          private string g_Txterror;
-         private string g_valueA;
-         private string g_valueB;
+         private string g_host;
+         private string g_port;
          private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         #region Execute
@@ -514,18 +514,18 @@ namespace KEcRubroBD
         private void InicializaServer()
         {
 
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKEcRubroWCF>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            com = new ServiceWrapper<IKEcRubroWCF>(host, port).Channel;
         }
 
         public void Dispose()

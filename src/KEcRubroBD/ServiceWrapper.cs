@@ -2,15 +2,15 @@ using System.ServiceModel;
 
 namespace KactusDiscovery
 {
-    // Connects the client to its application server: valueA is the host name, valueB the port.
+    // Connects the client to its application server at net.tcp://{host}:{port}/{T}.
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }
     }
