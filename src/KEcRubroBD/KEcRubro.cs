@@ -273,9 +273,9 @@ namespace KEcRubroBD
                 g_data_in = p_data_in;
                 object[] pDataIn = (object[])p_data_in;
                 object[] pDataOut;
-                int pStError = com.ProgramLogin(pDataIn, out pDataOut, out p_txtError);
+                int pReturn = com.ProgramLogin(pDataIn, out pDataOut, out p_txtError);
                 p_data_out = pDataOut;
-                return pStError;
+                return pReturn;
 
 
             }
@@ -422,8 +422,7 @@ namespace KEcRubroBD
             try
             {
                 object[] pData = (object[])pDataIN;
-                int pReturn = com.GenerarRMT(pData);
-                return pReturn;
+                return com.GenerarRMT(pData);
             }
             catch (FaultException ex)
             {
@@ -472,14 +471,14 @@ namespace KEcRubroBD
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
             object[] pOut;
-            int pStErrorTemp;
+            int pReturn;
 
             try
             {
                 object[] pData = (object[])pDataIN;
-                pStErrorTemp = com.EjecutarSQL(pData, out pOut, out pStError);
+                pReturn = com.EjecutarSQL(pData, out pOut, out pStError);
                 pDataOUT = pOut;
-                return pStErrorTemp;
+                return pReturn;
             }
             catch (FaultException ex)
             {
@@ -489,17 +488,17 @@ namespace KEcRubroBD
             {
                 InicializaServer();
                 object[] pData = (object[])pDataIN;
-                pStErrorTemp = com.EjecutarSQL(pData, out pOut, out pStError);
+                pReturn = com.EjecutarSQL(pData, out pOut, out pStError);
                 pDataOUT = pOut;
-                return pStErrorTemp;
+                return pReturn;
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
                 object[] pData = (object[])pDataIN;
-                pStErrorTemp = com.EjecutarSQL(pData, out pOut, out pStError);
+                pReturn = com.EjecutarSQL(pData, out pOut, out pStError);
                 pDataOUT = pOut;
-                return pStErrorTemp;
+                return pReturn;
             }
             catch (Exception ex)
             {
